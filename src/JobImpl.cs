@@ -250,7 +250,7 @@ namespace Intel.DAL.Services.Job.Impl
         internal Procedure( string procedureName, LinkedList<IStatement> statements, params IParameter[] formalParameterList )
             : this( procedureName, formalParameterList )
         {
-            if ( null == _statementNodes )
+            if ( null == statements )
             {
                 throw new JobInvalidException( "Procedure(): statements argument to constructor is null" );
             }

@@ -36,6 +36,25 @@ namespace Intel.DAL.Services.Job.Impl
         internal JobService()
         {
             _logger.Info("Service created with internal constructor");
+            EnsurePublicLoggingRepository();
+
+            // The engine is created with no service registry when this constructor is used.
+            _jobEngine = (IJobEngine)JobEngineFactory.Instance(null);
+            Init();
+        }
+
+        public JobService(IServiceRegistry container)
+        {
+            _logger.Info("Service Created by Masterframe");
+            EnsurePublicLoggingRepository();
+            _serviceRegistry = container;
+            _loggingService = _serviceRegistry.GetService<IServiceLogging>();
+            _jobEngine = (IJobEngine)JobEngineFactory.Instance(_serviceRegistry);
+            Init();
+        }
+
+        static void EnsurePublicLoggingRepository()
+        {
             try
             {
                 // Makes sure a "PublicLogging" log4net repository exists; if it is missing, one is
@@ -53,19 +72,6 @@ namespace Intel.DAL.Services.Job.Impl
                     System.Threading.Thread.Sleep(0);
                 }
             }
-
-            // The engine is created with no service registry when this constructor is used.
-            _jobEngine = (IJobEngine)JobEngineFactory.Instance(null);
-            Init();
-        }
-
-        public JobService(IServiceRegistry container)
-        {
-            _logger.Info("Service Created by Masterframe");
-            _serviceRegistry = container;
-            _loggingService = _serviceRegistry.GetService<IServiceLogging>();
-            _jobEngine = (IJobEngine)JobEngineFactory.Instance(_serviceRegistry);
-            Init();
         }
 
         void Init()
