@@ -32,7 +32,7 @@ namespace Intel.DAL.Builders.Private.LogicalBuilders.Impl
                     Assembly assembly;
                     try
                     {
-                        assembly = Assembly.Load(AssemblyName.GetAssemblyName(file));
+                        assembly = Assembly.LoadFrom(file);
                     }
                     catch (BadImageFormatException)
                     {

@@ -27,10 +27,5 @@ namespace Intel.DAL.Services.Job.Impl
         public List<object> Results { get; private set; }
 
         public Exception Error { get; set; }
-
-        public override string ToString()
-        {
-            return string.Format("Job {0}: Completed={1} Results={2} Error={3}", JobId, Completed, CollectionUtils.ListToString(Results), Error == null ? "none" : Error.Message);
-        }
     }
 }

@@ -342,7 +342,7 @@ namespace Intel.DAL.Services.Job.Impl
             IProcedureLibraries libraries = _devices[0].GetService<IProcedureLibraries>();
             if (libraries == null)
             {
-                throw new JobEngineErrorException(string.Format("Device {0} has no procedure libraries; \"{1}\" cannot be called.", _devices[0], name));
+                throw new JobEngineErrorException(string.Format("Device {0} has no procedure libraries; \"{1}\" cannot be called.", _devices[0].Name, name));
             }
             int dot = name.LastIndexOf('.');
             IProcedure procedure = dot < 0 ? libraries.GetProcedure(name) : libraries.GetProcedure(name.Substring(dot + 1), name.Substring(0, dot));

@@ -28,10 +28,5 @@ namespace Intel.DAL.Services.TargetTopology
             object service;
             return _services.TryGetValue(typeof(T), out service) ? (T)service : default(T);
         }
-
-        public override string ToString()
-        {
-            return Name;
-        }
     }
 }
