@@ -160,18 +160,12 @@ namespace Intel.DAL.Services.Job.Impl
 
         public void Visit(StatementIf statement)
         {
-            if (!_returning && Test(statement.LExpr, statement.Conditional, statement.RExpr))
-            {
-                RunBody(statement.StatementBody);
-            }
+            RunIf(statement, statement.StatementBody);
         }
 
         public void Visit(StatementPostIf statement)
         {
-            if (!_returning && Test(statement.LExpr, statement.Conditional, statement.RExpr))
-            {
-                RunBody(statement.StatementBody);
-            }
+            RunIf(statement, statement.StatementBody);
         }
 
         public void Visit(StatementWaitWriteback statement)
@@ -184,18 +178,12 @@ namespace Intel.DAL.Services.Job.Impl
 
         public void Visit(StatementWhile statement)
         {
-            while (!_returning && Test(statement.LExpr, statement.Conditional, statement.RExpr))
-            {
-                RunBody(statement.StatementBody);
-            }
+            RunWhile(statement, statement.StatementBody);
         }
 
         public void Visit(StatementPostWhile statement)
         {
-            while (!_returning && Test(statement.LExpr, statement.Conditional, statement.RExpr))
-            {
-                RunBody(statement.StatementBody);
-            }
+            RunWhile(statement, statement.StatementBody);
         }
 
         public void Visit(StatementLoopDevices statement)
@@ -279,6 +267,22 @@ namespace Intel.DAL.Services.Job.Impl
                     break;
                 }
                 _symbolTable.AssignByPrefixedString(variable, index);
+                RunBody(body);
+            }
+        }
+
+        void RunIf(StatementIf statement, IEnumerable<IStatement> body)
+        {
+            if (!_returning && Test(statement.LExpr, statement.Conditional, statement.RExpr))
+            {
+                RunBody(body);
+            }
+        }
+
+        void RunWhile(StatementWhile statement, IEnumerable<IStatement> body)
+        {
+            while (!_returning && Test(statement.LExpr, statement.Conditional, statement.RExpr))
+            {
                 RunBody(body);
             }
         }
