@@ -625,9 +625,15 @@ namespace Intel.DAL.Services.Job.Impl
                     }
 
                     // IsAssignableFrom accepts derived types. A parameter typed Object accepts any
-                    // non-null argument. A null argument makes GetType throw
-                    // NullReferenceException rather than InvalidArgumentException.
-                    if ( !fList[i].Type.IsAssignableFrom( arguments[i].GetType() ) )
+                    // argument. A null argument is accepted wherever the parameter type can hold null.
+                    if ( null == arguments[i] )
+                    {
+                        if ( fList[i].Type.IsValueType && null == Nullable.GetUnderlyingType( fList[i].Type ) )
+                        {
+                            throw new InvalidArgumentException( string.Format( "Null argument at position {0}: callTarget {1} expects a value of type {2}", i, callTarget.Name, fList[i].Type ) );
+                        }
+                    }
+                    else if ( !fList[i].Type.IsAssignableFrom( arguments[i].GetType() ) )
                     {
                         throw new InvalidArgumentException( string.Format( "Type Mismatch at position {0}: callTarget {1} expects {2} but was passed a value of type {3}",
                             i, callTarget.Name, fList[i].Type, arguments[i].GetType() ) );
