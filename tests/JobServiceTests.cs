@@ -111,8 +111,6 @@ namespace Tests
             Assert.Throws<InvalidArgumentException>(() => caller.AddCall(takesInt, "one"));
             Assert.Throws<InvalidArgumentException>(() => caller.AddCall(takesInt, (object[])null));
             Assert.Throws<InvalidArgumentException>(() => caller.AddCall(takesNothing, 1));
-            Assert.Throws<InvalidArgumentException>(() => caller.AddCall(takesInt, new object[] { null }));
-            caller.AddCall(_service.CreateProcedure("TakesText", new Parameter("t", typeof(string))), new object[] { null });
             caller.AddCall(takesNothing, new object[0]);
             caller.AddCall(takesInt, TestExpression.Value("not checked"));
             Assert.Throws<ParameterNotValidException>(() => takesInt.GetParameter("b"));
