@@ -39,7 +39,7 @@ namespace Intel.DAL.Services.Job.Impl
             EnsurePublicLoggingRepository();
 
             // The engine is created with no service registry when this constructor is used.
-            _jobEngine = (IJobEngine)JobEngineFactory.Instance(null);
+            _jobEngine = JobEngineFactory.Instance(null);
             Init();
         }
 
@@ -49,7 +49,7 @@ namespace Intel.DAL.Services.Job.Impl
             EnsurePublicLoggingRepository();
             _serviceRegistry = container;
             _loggingService = _serviceRegistry.GetService<IServiceLogging>();
-            _jobEngine = (IJobEngine)JobEngineFactory.Instance(_serviceRegistry);
+            _jobEngine = JobEngineFactory.Instance(_serviceRegistry);
             Init();
         }
 
@@ -225,7 +225,7 @@ namespace Intel.DAL.Services.Job.Impl
             return compiledProcedure;
         }
 
-		 public IProcedure CompileProcedureDef(TreeNav procedureRoot)
+        public IProcedure CompileProcedureDef(TreeNav procedureRoot)
         {
             IProcedure compiledProcedure = null;
             if (_procedureCompiler != null)
@@ -247,7 +247,7 @@ namespace Intel.DAL.Services.Job.Impl
             return this.CompileProcedureDefinition(procedureRoot);
         }
 
-		public IProcedure CompileProcedureDef(TreeNav procedureRoot, Node node)
+        public IProcedure CompileProcedureDef(TreeNav procedureRoot, Node node)
         {
             return this.CompileProcedureDef(procedureRoot);
         }
