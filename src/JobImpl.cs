@@ -48,15 +48,15 @@ namespace Intel.DAL.Services.Job.Impl
         /// </summary>
         public bool AbortVisit { get; private set; }
 
-        public void Visit( Job Job )
+        public void Visit( Job job )
         {
-            sb.Append( string.Format( "{0}Job {1}\n", indentationStr, Job.Name ) );
+            sb.Append( string.Format( "{0}Job {1}\n", indentationStr, job.Name ) );
             sb.Append( string.Format( "{0}{{\n", indentationStr ) );
         }
 
-        public void EndVisit( Job Job )
+        public void EndVisit( Job job )
         {
-            sb.Append( string.Format( "{0}}} //End Job {1}\n", indentationStr, Job.Name ) );
+            sb.Append( string.Format( "{0}}} //End Job {1}\n", indentationStr, job.Name ) );
         }
 
         public void Visit( Procedure procedure )
